@@ -287,6 +287,7 @@ namespace CommonUtils
                 {
                     var fvi = System.Diagnostics.FileVersionInfo.GetVersionInfo(path);
                     version = fvi.ProductVersion;
+                    _kernel32Version = version;
                 }
             }
             catch (Exception)
