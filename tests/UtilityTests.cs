@@ -100,6 +100,9 @@ namespace CommonUtils.Tests
             try
             {
                 Assert.Equal(md5, Utility.GetMD5HashFromFile(path));
+                // Another reader that shares only reading must not stop the hash.
+                using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    Assert.Equal(md5, Utility.GetMD5HashFromFile(path));
                 Assert.True(Utility.IsFileValid(path, md5, 6));
                 Assert.True(Utility.IsFileValid(path, md5.ToUpperInvariant(), 6));
                 Assert.False(Utility.IsFileValid(path, md5, 7));
