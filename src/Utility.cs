@@ -397,9 +397,8 @@ namespace CommonUtils
                 double dSysVersion = 0.0;
                 // The invariant culture makes "6.1" parse the same whatever the user's decimal
                 // separator.
-                double.TryParse(sys, NumberStyles.Float, CultureInfo.InvariantCulture, out dSysVersion);
-                // Any version up to 6.1 counts, not just 6.1.
-                if (dSysVersion <= 6.1)
+                // Any version up to 6.1 counts, not just 6.1; one that does not parse does not.
+                if (double.TryParse(sys, NumberStyles.Float, CultureInfo.InvariantCulture, out dSysVersion) && dSysVersion <= 6.1)
                     return true;
             }
             catch (Exception ex)
