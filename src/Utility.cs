@@ -59,7 +59,7 @@ namespace CommonUtils
                 // Flags 0 and a null token ask for the current user's path. The buffer is
                 // CoTaskMem, so the finally block frees it whenever it was set, even if hr reports
                 // failure.
-                int hr = Kernel32API.SHGetKnownFolderPath(knownFolderId, 0, new IntPtr(0), out pathPtr);
+                int hr = Kernel32API.SHGetKnownFolderPath(knownFolderId, 0, IntPtr.Zero, out pathPtr);
 
                 if (hr >= 0)
                     folderPath = Marshal.PtrToStringAuto(pathPtr);
