@@ -285,7 +285,7 @@ namespace CommonUtils
                 path = Path.Combine(path, "kernel32.dll");
                 if (File.Exists(path))
                 {
-                    var fvi = System.Diagnostics.FileVersionInfo.GetVersionInfo(path);
+                    var fvi = FileVersionInfo.GetVersionInfo(path);
                     version = fvi.ProductVersion;
                     _kernel32Version = version;
                 }
