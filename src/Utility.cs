@@ -248,7 +248,7 @@ namespace CommonUtils
 
                 return result;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 return 0;
             }
@@ -357,7 +357,7 @@ namespace CommonUtils
 
                 return true;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 return false;
             }
@@ -382,7 +382,7 @@ namespace CommonUtils
                 FileInfo fileInfo = new FileInfo(fileName);
                 fileInfo.Attributes = FileAttributes.Hidden | FileAttributes.Temporary;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
             }
 
@@ -424,7 +424,7 @@ namespace CommonUtils
                     intValue = Convert.ToUInt16(hexString, 16);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -439,7 +439,7 @@ namespace CommonUtils
                 // reads back only 0 to 65535.
                 return string.Format("0x{0:X}", iValue); 
             }
-            catch(Exception ex)
+            catch(Exception)
             {
             }
 
