@@ -231,11 +231,11 @@ namespace CommonUtils
                 {
                     // An empty part such as the middle of "1..2" becomes int.MinValue, so it sorts
                     // below any number.
-                    int nN1 = string.IsNullOrEmpty(list1[index]) ? int.MinValue : int.Parse(list1[index]);
-                    int nN2 = string.IsNullOrEmpty(list2[index]) ? int.MinValue : int.Parse(list2[index]);
-                    if (nN1 != nN2)
+                    int part1 = string.IsNullOrEmpty(list1[index]) ? int.MinValue : int.Parse(list1[index]);
+                    int part2 = string.IsNullOrEmpty(list2[index]) ? int.MinValue : int.Parse(list2[index]);
+                    if (part1 != part2)
                     {
-                        result = (nN1 < nN2) ? -1 : 1;
+                        result = (part1 < part2) ? -1 : 1;
                         break;
                     }
                 }
